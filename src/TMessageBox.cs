@@ -99,6 +99,7 @@ public class TMessageBox : MonoBehaviour
         }
         if(LabelTitle)
         {
+            LabelTitle.text = StringTable.STR_1004;
         }
         
     }

@@ -1823,6 +1823,7 @@ public class UpdateManager
     }
     void OnUpdateAPK(GameObject go)
     {
+        _confirmUpdate = true;
         uint checksum = 0;
         _updateTotalSize = 0;
         _updateTotalCount++;
