@@ -119,7 +119,7 @@ public sealed class Harness : IDisposable
         }
     }
 
-    private static void ResetStatics()
+    public static void ResetStatics()
     {
         BindingFlags flags = BindingFlags.Static | BindingFlags.NonPublic;
         typeof(UpdateManager).GetField("s_instance", flags).SetValue(null, null);
