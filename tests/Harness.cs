@@ -31,6 +31,7 @@ public sealed class Harness : IDisposable
 
     public Harness()
     {
+        ResetStatics();
         Directory.CreateDirectory(App);
         foreach (string file in Directory.GetFiles(Path.Combine(RepoRoot, "src", "StreamingAssets")))
         {
