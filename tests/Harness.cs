@@ -8,6 +8,7 @@ using System.Reflection;
 using System.Text;
 using System.Threading;
 using System.Threading.Tasks;
+using UnityEngine;
 using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
@@ -93,6 +94,51 @@ public sealed class Harness : IDisposable
             List<string> all = new List<string> { "data=" + Path.Combine(Root, "app"), "persistent=" + Path.Combine(Root, "persistent") };
             all.AddRange(args);
             Program.Run(all.ToArray(), new Script(steps, () => { lock (writer) { return output.ToString(); } }));
+        }
+        finally
+        {
+            Console.SetOut(console);
+        }
+        return output.ToString();
+    }
+
+    /// <summary>
+    /// Sets the engine up for this folder and wakes a GameEntry on an inactive object, so that the start
+    /// does not run; the parts under test are built by the test.
+    /// </summary>
+    public GameEntry Scene()
+    {
+        EngineLoop.Reset();
+        Application.platform = RuntimePlatform.WindowsEditor;
+        Application.internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
+        Application.dataPath = Path.Combine(Root, "app");
+        Application.persistentDataPath = Path.Combine(Root, "persistent");
+        GameObject scene = new GameObject("GameEntry");
+        scene.SetActive(false);
+        return scene.AddComponent<GameEntry>();
+    }
+
+    /// <summary>
+    /// Runs frames until the condition holds or the time is up.
+    /// </summary>
+    public static void Frames(Func<bool> until, double seconds = 5)
+    {
+        DateTime deadline = DateTime.Now.AddSeconds(seconds);
+        while (!until() && DateTime.Now < deadline)
+        {
+            EngineLoop.Frame();
+            Thread.Sleep(10);
+        }
+    }
+
+    public static string Capture(Action action)
+    {
+        StringWriter output = new StringWriter();
+        TextWriter console = Console.Out;
+        Console.SetOut(output);
+        try
+        {
+            action();
         }
         finally
         {

@@ -44,7 +44,7 @@ public sealed class ResourceList
         return this;
     }
 
-    private ResourceList Str(string value)
+    public ResourceList Str(string value)
     {
         byte[] bytes = Encoding.UTF8.GetBytes(value);
         Int(bytes.Length);
