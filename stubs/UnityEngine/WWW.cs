@@ -50,7 +50,7 @@ namespace UnityEngine
 
         public Texture2D texture
         {
-            get { return error == null ? new Texture2D(bytes) : null; }
+            get { return error == null ? new Texture2D() : null; }
         }
 
         public void Dispose()
@@ -165,14 +165,11 @@ namespace UnityEngine
         public byte[] bytes { get; private set; }
     }
 
-    // Holds the image file's bytes; nothing is drawn.
+    // A loaded image; nothing is drawn.
     public class Texture2D : Object
     {
-        private readonly byte[] _data;
-
-        internal Texture2D(byte[] data)
+        internal Texture2D()
         {
-            _data = data;
         }
     }
 }
