@@ -22,7 +22,7 @@ public class GameEntry : USingleton<GameEntry>
     public int CheckSum = 0;
     public AdaptiveScreenType AdaptiveType = AdaptiveScreenType.None;
     public string CurrAssetVersion = string.Empty;
-    public string[] DLLModules = new string[5];
+    public string[] DLLModules = { "Main", null, null, null, null };
 
     IEnumerator Start()
     {

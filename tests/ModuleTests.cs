@@ -45,6 +45,10 @@ public class ModuleTests
             string output = start.RunUntil("HUDRoot started", "CheckSum=123456789");
             Harness.InOrder(output, "OnHotUpdate: Main", "LogicApp started: Main", "XWeUIRoot started: Main", "HUDRoot started: Main");
             Assert.DoesNotContain("OnDefault", output);
+
+            output = start.RunUntil("HUDRoot started", "CheckSum=123456789");
+            Harness.InOrder(output, "downloaded file count: 0", "OnHotUpdate: Main", "HUDRoot started: Main");
+            Assert.DoesNotContain("OnDefault", output);
         }
     }
 
