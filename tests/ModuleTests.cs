@@ -29,7 +29,6 @@ public class ModuleTests
     private static void Serve(Harness start, ResourceList list)
     {
         byte[] bytes = list.Bytes;
-        start.Write("app/StreamingAssets/wwwResource.asset", new byte[4]);
         start.Write("server/Android/wwwResource.asset", bytes);
         start.ServerXml("xml/new_1001.xml", "1.0.0.0", "1.0.0.1", ResourceList.Md5(bytes));
     }
