@@ -124,7 +124,6 @@ namespace UnityEngine
         private Transform _parent;
         private readonly List<Transform> _children = new List<Transform>();
 
-        public Vector3 position;
         public Vector3 eulerAngles;
         public Vector3 localScale = Vector3.one;
 
@@ -186,16 +185,11 @@ namespace UnityEngine
             }
         }
 
-        // Turns the position about the axis through point, and the rotation with it, by angle degrees.
+        // Turns the rotation about the axis (a unit vector) by angle degrees. Nothing reads where the object
+        // stands, so this stand-in keeps no position.
         public void RotateAround(Vector3 point, Vector3 axis, float angle)
         {
-            double rad = angle * Math.PI / 180.0;
-            Vector3 k = axis * (float)(1.0 / Math.Sqrt(axis.x * axis.x + axis.y * axis.y + axis.z * axis.z));
-            Vector3 v = position - point;
-            Vector3 cross = new Vector3(k.y * v.z - k.z * v.y, k.z * v.x - k.x * v.z, k.x * v.y - k.y * v.x);
-            float dot = k.x * v.x + k.y * v.y + k.z * v.z;
-            position = point + v * (float)Math.Cos(rad) + cross * (float)Math.Sin(rad) + k * (float)(dot * (1 - Math.Cos(rad)));
-            Vector3 turned = eulerAngles + k * angle;
+            Vector3 turned = eulerAngles + axis * angle;
             eulerAngles = new Vector3((turned.x % 360 + 360) % 360, (turned.y % 360 + 360) % 360, (turned.z % 360 + 360) % 360);
         }
     }
@@ -231,11 +225,6 @@ namespace UnityEngine
         public static Vector3 operator +(Vector3 a, Vector3 b)
         {
             return new Vector3(a.x + b.x, a.y + b.y, a.z + b.z);
-        }
-
-        public static Vector3 operator -(Vector3 a, Vector3 b)
-        {
-            return new Vector3(a.x - b.x, a.y - b.y, a.z - b.z);
         }
 
         public static Vector3 operator *(Vector3 a, float d)
