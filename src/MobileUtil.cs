@@ -210,13 +210,15 @@ public class MobileUtil
         string wholePath = DataPath + relaPath;
         MobileUtil.EnsureFolder(wholePath);
 
-        FileStream fs = File.OpenWrite(wholePath);
-        fs.SetLength(0);
+        using (FileStream fs = File.OpenWrite(wholePath))
+        {
+            fs.SetLength(0);
 
-        StreamWriter stmWriter = new System.IO.StreamWriter(fs);
-        stmWriter.Write(content);
-        stmWriter.Dispose();
-        fs.Dispose();
+            StreamWriter stmWriter = new System.IO.StreamWriter(fs);
+            stmWriter.Write(content);
+            stmWriter.Dispose();
+            fs.Dispose();
+        }
     }
 
     public static void WriteStringFile(string relaPath, List<string> contentList)
@@ -224,16 +226,18 @@ public class MobileUtil
         string wholePath = DataPath + relaPath;
         MobileUtil.EnsureFolder(wholePath);
 
-        FileStream fs = File.OpenWrite(wholePath);
-        fs.Seek(fs.Length, SeekOrigin.Begin);
+        using (FileStream fs = File.OpenWrite(wholePath))
+        {
+            fs.Seek(fs.Length, SeekOrigin.Begin);
 
-        StreamWriter stmWriter = new StreamWriter(fs);
+            StreamWriter stmWriter = new StreamWriter(fs);
 
-        foreach (var content in contentList)
-            stmWriter.WriteLine(content);
+            foreach (var content in contentList)
+                stmWriter.WriteLine(content);
 
-        stmWriter.Dispose();
-        fs.Dispose();
+            stmWriter.Dispose();
+            fs.Dispose();
+        }
     }
 
     public static void WriteByteFile(string relaPath, byte[] bytes)
@@ -241,13 +245,15 @@ public class MobileUtil
         string wholePath = DataPath + relaPath;
         MobileUtil.EnsureFolder(wholePath);
 
-        FileStream fs = File.OpenWrite(wholePath);
-        fs.SetLength(0);
+        using (FileStream fs = File.OpenWrite(wholePath))
+        {
+            fs.SetLength(0);
 
-        fs.Write(bytes, 0, bytes.Length);
+            fs.Write(bytes, 0, bytes.Length);
 
-        fs.Close();
-        fs.Dispose();
+            fs.Close();
+            fs.Dispose();
+        }
     }
 
     public static void DeleteFiles(string targetDir)

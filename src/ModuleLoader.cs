@@ -74,9 +74,10 @@ public class ModuleLoader : MonoBehaviour {
 
             AssetBundle dllAB = _www.assetBundle;
             TextAsset txtAsset = dllAB.mainAsset as TextAsset;
-            allFailure = false;
-            
-            OnHotUpdate(txtAsset, _dllModules[i]);
+            if (OnHotUpdate(txtAsset, _dllModules[i]))
+            {
+                allFailure = false;
+            }
 
             dllAB.Unload(true);
             _www.Dispose ();

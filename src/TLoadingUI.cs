@@ -111,7 +111,10 @@ public class TLoadingUI : MonoBehaviour
     public void Hide()
     {
         gameObject.SetActive(false);
-        LabelProgress.gameObject.SetActive(false);
+        if (LabelProgress != null)
+        {
+            LabelProgress.gameObject.SetActive(false);
+        }
     }
 
     public void EnableProgress(bool enable)
@@ -136,11 +139,11 @@ public class TLoadingUI : MonoBehaviour
         // Zero or negative values put the bar at 0.
         if (progress <= 0)
         {
-            if (string.IsNullOrEmpty(tips))
+            if (LabelProgress != null && string.IsNullOrEmpty(tips))
             {
                 LabelProgress.text = StringTable.STR_47 + (0).ToString("N1") + "%";
             }
-            else
+            else if (LabelProgress != null)
             {
                 LabelProgress.text = tips;
             }
@@ -148,11 +151,11 @@ public class TLoadingUI : MonoBehaviour
         }
         else
         {
-            if (string.IsNullOrEmpty(tips))
+            if (LabelProgress != null && string.IsNullOrEmpty(tips))
             {
                 LabelProgress.text = StringTable.STR_47 + (progress * 100).ToString("N1") + "%";
             }
-            else
+            else if (LabelProgress != null)
             {
                 LabelProgress.text = tips;
             }

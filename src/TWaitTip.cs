@@ -24,6 +24,8 @@ public class TWaitTip : MonoBehaviour
         onEventReadTip = callback;
 
         m_startTime = Time.realtimeSinceStartup;
+        CancelInvoke("PlayAnimation");
+        CancelInvoke("CheckAnimTime");
 
         // Rotates 20 degrees about the z axis through the world origin every 0.1 s.
         InvokeRepeating("PlayAnimation", 0, 0.1f);
@@ -48,10 +50,9 @@ public class TWaitTip : MonoBehaviour
 
     private void CheckAnimTime()
     {
-        // Checked once per second against truncated whole seconds, so an interval of 2.7 fires on
-        // the first check after 2 s. Hide runs before the one-shot callback, so the callback may
-        // call Show again.
-        if (Time.realtimeSinceStartup - m_startTime > (long)m_interval){
+        // Checked once per second, so an interval of 2.7 fires on the first check after 2.7 s.
+        // Hide runs before the one-shot callback, so the callback may call Show again.
+        if (Time.realtimeSinceStartup - m_startTime > m_interval){
             Hide();
             if (onEventReadTip != null)
             {

@@ -470,11 +470,13 @@ public class UpdateManager
 
                         try
                         {
-                            FileStream destFile = File.Create(zipItemSavePath);
-                            destFile.Write(zipBytes, 0, zipBytes.Length);
-                            destFile.Flush();
-                            destFile.Close();
-                            destFile.Dispose();
+                            using (FileStream destFile = File.Create(zipItemSavePath))
+                            {
+                                destFile.Write(zipBytes, 0, zipBytes.Length);
+                                destFile.Flush();
+                                destFile.Close();
+                                destFile.Dispose();
+                            }
 
                             //解压包
                             if (!ZipHelper.UnZip(zipItemSavePath, MobileUtil.DataPath, true, zipKey))
@@ -912,7 +914,8 @@ public class UpdateManager
             Log.Write(LogLevel.INFO, "_updateCenter:" + _updateCenter);
 
             KKKWAN_Platform_ChanleId = AndroidCall<string>("getmanifest_param", "GOWAN_Platform_ChanleId");
-            int tmpId = int.Parse(KKKWAN_Platform_ChanleId);
+            int tmpId;
+            int.TryParse(KKKWAN_Platform_ChanleId, out tmpId);
             //NewGameClient ChanleId translate pf_chanle_id
             tmpId += 1000;
             KKKWAN_Platform_ChanleId = tmpId.ToString();

@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.IO;
 using System.IO.Compression;
 using System.Text;
@@ -38,6 +39,18 @@ public class AppUpdateTests
     }
 
     [Fact]
+    public void OffWifiTheDownloadStartsOnTheSecondConfirm()
+    {
+        using (Harness start = new Harness())
+        {
+            string[] args = Android(start, "id_1003_7");
+            string output = start.Run(new List<string>(args) { "network=ReachableViaCarrierDataNetwork" }.ToArray(),
+                ("tipslab: " + StringTable.STR_39, "confirmbtn"), ("tipslab: " + StringTable.STR_79, "confirmbtn"), ("HUDRoot started", null));
+            Harness.InOrder(output, "tipslab: " + StringTable.STR_79, "load success", "LogicApp started");
+        }
+    }
+
+    [Fact]
     public void NoEntryForTheChannelOffersNothing()
     {
         using (Harness start = new Harness())
@@ -45,6 +58,11 @@ public class AppUpdateTests
             string output = start.RunUntil("HUDRoot started", Android(start, "id_1003_8"));
             Assert.Contains("_needUpdaeAPK=False", output);
             Assert.DoesNotContain("tipslab", output);
+            Assert.Contains("LogicApp started", output);
+
+            // A device whose manifest names no channel matches no entry either.
+            output = start.RunUntil("HUDRoot started", "platform=Android", "data=" + Path.Combine(start.Root, "app.apk"));
+            Assert.Contains("idkey=id_1000_", output);
             Assert.Contains("LogicApp started", output);
         }
     }

@@ -32,6 +32,20 @@ public class UiTests
             loading.SetProgress(-1f, null);
             Assert.Equal(StringTable.STR_47 + 0.ToString("N1") + "%", loading.LabelProgress.text);
             Assert.Equal(0f, loading.SliderLoadProgress.value);
+
+            // The progress label is optional: a panel without it still shows the bar and hides.
+            GameObject bare = new GameObject("bare");
+            GameObject bar = new GameObject("progressbar");
+            bar.transform.parent = new GameObject("LoadPanel").transform;
+            bar.transform.parent.parent = bare.transform;
+            bar.AddComponent<UIProgressBar>();
+            TLoadingUI bareLoading = bare.AddComponent<TLoadingUI>();
+            bareLoading.Init();
+            bareLoading.SetProgress(0.5f, null);
+            bareLoading.SetProgress(0f, "tips");
+            Assert.Equal(0f, bareLoading.SliderLoadProgress.value);
+            bareLoading.Hide();
+            Assert.False(bare.activeSelf);
         }
     }
 
