@@ -527,15 +527,21 @@ public class UpdateManager
                 if (fs != null)
                 {
                     StreamWriter sw = new StreamWriter(fs);
-                    sw.Write(strZipTxt);
-                    sw.Flush();
-                    sw.Close();
-                    sw.Dispose();
-                    fs.Close();
-                    fs.Dispose();
+                    try
+                    {
+                        sw.Write(strZipTxt);
+                        sw.Flush();
+                    }
+                    finally
+                    {
+                        sw.Close();
+                        sw.Dispose();
+                        fs.Close();
+                        fs.Dispose();
 
-                    sw = null;
-                    fs = null;
+                        sw = null;
+                        fs = null;
+                    }
                 }
 
 
