@@ -362,7 +362,7 @@ public class UpdateManager
             if (!string.IsNullOrEmpty(txt))
             {
                 string[] txts = txt.Split('|');
-                if (txts != null && txts.Length == (int)2)
+                if (txts != null && txts.Length == 2)
                 {
                     sdcardZipKey = txts[1];
                 }
@@ -391,7 +391,7 @@ public class UpdateManager
             else
             {
                 string[] txts = strZipTxt.Split('|');
-                if (txts != null && txts.Length == (int)2)
+                if (txts != null && txts.Length == 2)
                 {
                     try
                     {
@@ -417,7 +417,7 @@ public class UpdateManager
         {
 
             //先将压缩包全部覆盖到plist路径下
-            if (zipCnt <= (int)0)
+            if (zipCnt <= 0)
             {
                 Log.Write(LogLevel.INFO, "no zip count unzip");
             }
@@ -517,8 +517,7 @@ public class UpdateManager
                 FileStream fs = null;
                 if (File.Exists(zipTxtSavePath))
                 {
-                    FileStream fsRead;
-                    fs = fsRead = new FileStream(zipTxtSavePath, FileMode.Truncate);
+                    fs = new FileStream(zipTxtSavePath, FileMode.Truncate);
                 }
                 else
                 {
@@ -726,7 +725,7 @@ public class UpdateManager
             string[] keyValue = lines[i].Split('=');
             int nKeyValue = keyValue.Length;
             
-            if (nKeyValue == (int)2)
+            if (nKeyValue == 2)
             {
                 if (keyValue[0] == "U8_AUTH_URL")
                 {
@@ -1228,7 +1227,7 @@ public class UpdateManager
                 {
                     _updateTotalSize = 0.1f;
                 }
-                _updateTotalCount = (int)taskQueue.Count;
+                _updateTotalCount = taskQueue.Count;
                 Log.Write(LogLevel.INFO, "need update file count:" + _updateTotalCount);
                 if (!MobileUtil.IsWifi)
                 {
