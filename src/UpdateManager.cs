@@ -56,7 +56,7 @@ public class UpdateManager
     //已经更新的条目个数
     private volatile int _downloadedCount;
 
-    public AssetItem[] _dllList = new AssetItem[5];
+    public AssetItem[] _dllList = new AssetItem[MAX_MODULE_COUNT];
 
     public UnityEngine.AssetBundle LoadingUiAb;
 
@@ -1623,7 +1623,7 @@ public class UpdateManager
             }
 
             Log.Write("newAssetItemSize : " + newAssetItemSize);
-            if (newAssetItemSize < (70 << 20) && null != newAssetList && newAssetList.Count > 0)
+            if (newAssetItemSize < 70 * MB && null != newAssetList && newAssetList.Count > 0)
             {
                 Log.Write("newAssetList.Count : " + newAssetList.Count);
                 for (int i = 0; i < newAssetList.Count; ++i)
