@@ -10,8 +10,8 @@ public class TMessageBox : MonoBehaviour
     public UILabel LabelTitle;
     public UIButton ButtonConfirm;
     public UIButton ButtonCancel;
-    private object arg1 = null; 
-    private object arg2 = null; 
+    private object _onConfirm = null; 
+    private object _onCancel = null; 
     private object arg5 = null;
     private bool _noCancel = false;
     /// <summary>
@@ -46,20 +46,20 @@ public class TMessageBox : MonoBehaviour
     }
 
     /// <summary>
-    /// arg1 and arg2 are the confirm and cancel callbacks, arg3 is the text and arg4 an optional
-    /// confirm caption. Callbacks that are not VoidDelegate become null through "as" and are
+    /// onConfirm and onCancel are the confirm and cancel callbacks, text is the text and confirmText an
+    /// optional confirm caption. Callbacks that are not VoidDelegate become null through "as" and are
     /// ignored.
     /// </summary>
-    public void MessageBox(object arg1, object arg2, object arg3, object arg4 = null,object arg5 = null)
+    public void MessageBox(object onConfirm, object onCancel, object text, object confirmText = null,object arg5 = null)
     {
         UIEventListener UIEventConfirm = null;
         UIEventListener UIEventCancel = null;
         UIEventConfirm = UIEventListener.Get(ButtonConfirm.gameObject);
         // The previous call's callbacks are removed before the new ones are added, so a reused box
         // does not also fire the last call's handlers.
-        if (this.arg1 != null)
+        if (this._onConfirm != null)
         {
-            UIEventListener.VoidDelegate onClickConfirm = this.arg1 as UIEventListener.VoidDelegate;
+            UIEventListener.VoidDelegate onClickConfirm = this._onConfirm as UIEventListener.VoidDelegate;
             UIEventConfirm.onClick -= onClickConfirm;
         }
         if (!_noCancel)
@@ -68,30 +68,30 @@ public class TMessageBox : MonoBehaviour
 
             LabelCancel.text = StringTable.STR_5;
         }
-        if (this.arg2 != null && UIEventCancel != null)
+        if (this._onCancel != null && UIEventCancel != null)
         {
-            UIEventListener.VoidDelegate onClickCancel = this.arg2 as UIEventListener.VoidDelegate;
+            UIEventListener.VoidDelegate onClickCancel = this._onCancel as UIEventListener.VoidDelegate;
             UIEventCancel.onClick -= onClickCancel;
         } 
-        if (arg1 != null && UIEventConfirm != null)
+        if (onConfirm != null && UIEventConfirm != null)
         {
-            UIEventListener.VoidDelegate onClickConfirm = arg1 as UIEventListener.VoidDelegate;
+            UIEventListener.VoidDelegate onClickConfirm = onConfirm as UIEventListener.VoidDelegate;
             UIEventConfirm.onClick += onClickConfirm;
         }
-        if (arg2 != null && UIEventCancel != null)
+        if (onCancel != null && UIEventCancel != null)
         {
-            UIEventListener.VoidDelegate onClickCancel = arg2 as UIEventListener.VoidDelegate;
+            UIEventListener.VoidDelegate onClickCancel = onCancel as UIEventListener.VoidDelegate;
             UIEventCancel.onClick += onClickCancel;
         }
 
-        this.arg1 = arg1;
-        this.arg2 = arg2;
+        this._onConfirm = onConfirm;
+        this._onCancel = onCancel;
         this.arg5 = arg5;
-        // Throws InvalidCastException unless arg3 is a string or null.
-        LabelContent.text = (string)arg3;
-        if (arg4 != null) 
+        // Throws InvalidCastException unless text is a string or null.
+        LabelContent.text = (string)text;
+        if (confirmText != null) 
         {
-            LabelConfirm.text = (string)arg4;
+            LabelConfirm.text = (string)confirmText;
         }
         else
         {
