@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Text;
 using System.IO;
 using System.Security.Cryptography;
-using System.Linq;
 using UnityEngine;
 
 /// <summary>
@@ -444,7 +443,7 @@ public class MobileUtil
         {
             Buffer.BlockCopy(data, alignedLength, dataOut, alignedLength, remain);
         }
-        return dataOut.ToArray();
+        return dataOut;
     }
 
     public static String MobileInfo()
