@@ -1557,13 +1557,13 @@ public class UpdateManager
                 string path = sb1.ToString();
                 if (File.Exists(path))
                 {
-                    FileInfo FileInfo = new FileInfo(path);
+                    FileInfo fileInfo = new FileInfo(path);
                     bool isNeedUpdate = true;
-                    int length = (int)FileInfo.Length;
+                    int length = (int)fileInfo.Length;
                     if (length == assetItem._size)
                     {
-                        FileStream FileStream = new FileStream(path, FileMode.Open, FileAccess.Read);
-                        BinaryReader reader = new BinaryReader(FileStream);
+                        FileStream fileStream = new FileStream(path, FileMode.Open, FileAccess.Read);
+                        BinaryReader reader = new BinaryReader(fileStream);
 						GameByteBuff.Reset();
 						GameByteBuff.SureMemory(length);
                         sb.Length = 0;
@@ -1590,9 +1590,9 @@ public class UpdateManager
                         finally
                         {
 							reader.Close();
-							FileStream.Close();
+							fileStream.Close();
 							reader = null;
-							FileStream = null;
+							fileStream = null;
 							GameByteBuff.Reset();
 						}
                         
@@ -1942,12 +1942,12 @@ public class UpdateManager
     void FileComple(List<AssetItem> downloadList, string path, AssetItem item, bool IsDel)
     {
         
-        FileStream FileStream = File.Open(path, FileMode.Open);
-        if (null != FileStream)
+        FileStream fileStream = File.Open(path, FileMode.Open);
+        if (null != fileStream)
         {
-            byte[] bytes = new byte[FileStream.Length];
-            FileStream.Read(bytes, 0, (int)FileStream.Length);
-            FileStream.Close();
+            byte[] bytes = new byte[fileStream.Length];
+            fileStream.Read(bytes, 0, (int)fileStream.Length);
+            fileStream.Close();
             uint checkSum = MobileUtil.GenCheckSum(bytes);
             if (checkSum != item._checksum)
             {
